@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves sideways in the direction given by the Spine skeleton's initialFlipX, tilting up to mAngle
+/// degrees and then easing back toward level. It only moves while GameManager.isPlaying.
+/// </summary>
+public class WhaleMove : ObjectMove{
+    bool check = false;
+    private Spine.Unity.SkeletonAnimation animetion;
+
+    private void Start(){
+        animetion = GetComponent<Spine.Unity.SkeletonAnimation>();
+        Init();
+    }
+    public override void Init() {
+        transform.eulerAngles = Vector3.zero;
+    }
+
+    private void Update()
+    {
+        if(GameManager.isPlaying){
+            if (animetion.initialFlipX)
+                transform.Translate(Vector3.right * Time.deltaTime * mSpeed);
+            else
+                transform.Translate(Vector3.left * Time.deltaTime * mSpeed);
+
+            // check is false while tilting away and true while tilting back. eulerAngles.z always
+            // reads in 0..360, so a leftward tilt shows up just below 360. With mAngle 45, the
+            // tilt stops once z drops under 315.
+            if (!check) {
+                if (animetion.initialFlipX) {
+                    transform.Rotate(Vector3.forward * Time.deltaTime * mRotateSpeed);
+                    if(transform.eulerAngles.z > mAngle) check = true;
+                }
+                else {
+                    transform.Rotate(-Vector3.forward * Time.deltaTime * mRotateSpeed);
+                    if (transform.eulerAngles.z < 360 - mAngle) check = true;
+                }
+            }
+            else {
+                if (animetion.initialFlipX)
+                {
+                    if (transform.eulerAngles.z <= 0){
+                        transform.eulerAngles = Vector3.zero; return;
+                    }
+                    else transform.Rotate(-Vector3.forward * Time.deltaTime * mRotateSpeed);
+                }
+                else {
+                    if (transform.eulerAngles.z > 360){
+                        transform.eulerAngles = Vector3.zero; return;
+                    }
+                    else transform.Rotate(Vector3.forward * Time.deltaTime * mRotateSpeed);
+                }
+            }
+        }
+    }
+    public float mSpeed= 50.0f;
+    public float mRotateSpeed = 30.0f;
+    public float mAngle = 45.0f;
+}
