@@ -5,6 +5,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
+public delegate IEnumerator Obstacle(GameObject obj);
+
 /// <summary>
 /// Builds the pool of hoops and decides which hoop behaviour each new level adds. It is reached
 /// through the static Instace set in Awake.

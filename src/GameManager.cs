@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
+public delegate void StateHeaper();
+
 public class GameManager : MonoBehaviour
 {
     public enum STATE

@@ -77,6 +77,8 @@ public class UIManager : MonoBehaviour{
 
     void Start(){
         UIButton = FindObjectsOfType<Button>();
+        if (!GameManager.LogoCheck) StartCoroutine(Fade_In_Out(Logo, 0, 1, 1f));
+        else Logo.SetActive(false);
     }
 
     /// <summary>
