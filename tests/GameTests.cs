@@ -23,7 +23,7 @@ public class GameTests
     }
 
     // Starts as a new process would: no objects, the game's statics as they are first set.
-    void Launch(bool introSeen = false)
+    string Launch(bool introSeen = false, string first = "wait 5")
     {
         EngineLoop.Reset();
         UnityEngine.Random.InitState(7);
@@ -34,7 +34,7 @@ public class GameTests
         console = new StringWriter();
         Console.SetOut(console);
         Program.Start();
-        Step("wait 5");
+        return Step(first);
     }
 
     string Step(string line)
@@ -55,6 +55,12 @@ public class GameTests
         double g = 9.81, vy = Math.Sqrt(2 * g * (to.y - from.y + 1.5)), t = vy / g + Math.Sqrt(2 * 1.5 / g);
         double power = Game.m_player.shootPower;
         return string.Format(CultureInfo.InvariantCulture, "drag {0} {1}", -(to.x - from.x) / t / power, -vy / power);
+    }
+
+    void Score()
+    {
+        Step(DragToTarget());
+        Step("wait 2");
     }
 
     void Miss()
@@ -81,8 +87,8 @@ public class GameTests
     [Fact]
     public void LaunchFadesTheLogoThenShowsTheIntroOrTheMenu()
     {
-        Launch();
-        Assert.StartsWith("INTRO | panels intro |", Step("wait 0"));
+        Assert.StartsWith("HOME | panels logo,home |", Launch(first: "wait 1"));
+        Assert.StartsWith("INTRO | panels intro |", Step("wait 4"));
         Assert.False(Game.menuPanel.activeSelf);
         Assert.Equal("notice_eg_0", Game.gameIntroPanel.GetComponent<IntroAnimControl>().Imagetext.sprite.name);
         Assert.Equal("music_menu", Audio.audioSource.clip.name);
@@ -158,8 +164,7 @@ public class GameTests
         {
             Assert.Equal(GameManager.STATE.INGAME, GameManager.m_state);
             Assert.False(Target.transform.GetChild(2).gameObject.activeSelf);
-            Step(DragToTarget());
-            Step("wait 2");
+            Score();
         }
         Assert.True(Target.transform.GetChild(2).gameObject.activeSelf);
         Assert.Equal(start + pool.m_skillpassive.StopMeteorPlusLevel, pool.m_skillpassive.StopMeteorStartLevel);
@@ -190,8 +195,7 @@ public class GameTests
 
         Launch(introSeen: true);
         Step("play");
-        Step(DragToTarget());
-        Step("wait 2");
+        Score();
         MissAndClose();
         Assert.Equal(GameManager.STATE.GAMEOVER, GameManager.m_state);
         Assert.Contains("new_best", console.ToString());
@@ -202,8 +206,7 @@ public class GameTests
     {
         Launch(introSeen: true);
         Step("play");
-        Step(DragToTarget());
-        Step("wait 2");
+        Score();
         MissAndClose();
         Assert.Equal(GameManager.STATE.GAMEOVER, GameManager.m_state);
         Assert.StartsWith("INGAME | panels ingame | score 0 best 1 ", Step("restart"));

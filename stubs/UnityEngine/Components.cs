@@ -118,11 +118,6 @@ namespace UnityEngine
             Set(name, value);
         }
 
-        public int GetInteger(string name)
-        {
-            return parameters.TryGetValue(name, out int value) ? value : 0;
-        }
-
         public void SetTrigger(string name)
         {
             Set(name, 1);

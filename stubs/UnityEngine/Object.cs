@@ -119,11 +119,6 @@ namespace UnityEngine
             EngineLoop.objects.Add(this);
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return active; }
@@ -235,19 +230,9 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return gameObject.GetComponentInChildren<T>();
         }
 
         internal object Copy()
@@ -331,11 +316,6 @@ namespace UnityEngine
         {
             get { return euler; }
             set { euler = new Vector3(value.x, value.y, Wrap(value.z)); }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
         }
 
         public Transform GetChild(int index)
