@@ -81,7 +81,7 @@ public class BallController : MonoBehaviour
     }
 
     // The other active hoop is the one to reach.
-    GameObject Target()
+    public GameObject Target()
     {
         foreach (GameObject ring in BasketPoolManager.Instace.pooledObjects)
         {

@@ -99,7 +99,7 @@ public static class Program
         parts.Add("score " + score.scoreText[0].text + " best " + score.bestscoreText.text + " points " + score.pointText[0].text);
         if (game.continuePanel.activeInHierarchy) parts.Add("countdown " + game.CountDownText.text);
         if (game.gameIntroPanel.activeInHierarchy) parts.Add("notice " + UnityEngine.Object.FindObjectOfType<IntroAnimControl>().Imagetext.sprite);
-        GameObject target = BasketPoolManager.Instace.pooledObjects.FirstOrDefault(r => r.activeInHierarchy && r != BallController.destroyColl);
+        GameObject target = game.m_player.Target();
         parts.Add("ball " + (Vector2)game.m_player.transform.position + " hoop " + (target ? ((Vector2)target.transform.position).ToString() : "none"));
         AudioSource music = audio.introaudioSource.isPlaying ? audio.introaudioSource : audio.audioSource;
         parts.Add("music " + (music.isPlaying ? music.clip.name : "off"));

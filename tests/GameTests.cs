@@ -46,7 +46,7 @@ public class GameTests
 
     static GameManager Game => GameManager.GetInstance();
     static AudioController Audio => AudioController.Instance;
-    static GameObject Target => BasketPoolManager.Instace.pooledObjects.First(r => r.activeInHierarchy && r != BallController.destroyColl);
+    static GameObject Target => Game.m_player.Target();
 
     // A drag that drops the ball from its hoop into the target, peaking 1.5 above it.
     static string DragToTarget()
