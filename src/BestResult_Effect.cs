@@ -31,7 +31,7 @@ public class BestResult_Effect : MonoBehaviour
             if (check)
             {
                 transform.localScale = Vector3.Slerp(transform.localScale, Vector3.one * 0.5f, Time.deltaTime * scaletime);
-                if (transform.localScale.x < 0.5f)
+                if (transform.localScale.x <= 0.6f)
                 {
                     check = false;
                 }

@@ -309,6 +309,7 @@ public class GameManager : MonoBehaviour
         // Stops ContinueCountDown, so the countdown cannot call GameOver after the player
         // continues.
         StopAllCoroutines();
+        ContinueClose.SetActive(false);
         MoPub_AD.ContinueShowRewardedVideo();
         AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         startHeaper += m_player.SetContinue;

@@ -151,6 +151,9 @@ public class ScoreManager : MonoBehaviour{
             if (index == 0) index = 1;
             else index = 0;
             AstroCheck = true;
+            // Waits for the score to move on, so a spawn on the trigger score does not start the
+            // round again.
+            yield return new WaitUntil(() => scoreValue != rand);
         }
     }
     
@@ -184,6 +187,7 @@ public class ScoreManager : MonoBehaviour{
             if (index == 0) obj[index].transform.position = LeftWall.position + Vector3.up * Random.Range(3.0f, 5.0f) + Vector3.right * 12.0f;
             else obj[index].transform.position = RightWall.position + Vector3.up * Random.Range(3.0f, 5.0f) + Vector3.left * 12.0f;
             WhaleCheck = true;
+            yield return new WaitUntil(() => scoreValue != rand);
         }
     }
 
@@ -207,6 +211,7 @@ public class ScoreManager : MonoBehaviour{
             // units above the camera centre.
             obj.transform.position = (newpos + Vector2.up * Random.Range(15f, 18f));
             AuroraCheck = true;
+            yield return new WaitUntil(() => scoreValue != rand);
         }
     }
 
@@ -255,6 +260,7 @@ public class ScoreManager : MonoBehaviour{
                 obj[i].transform.position = (newpos + Vector2.up * Random.Range(0f, 12f) + Vector2.right * Random.Range(-4f, 5f));
             }            
             BlackHoleCheck = true;
+            yield return new WaitUntil(() => scoreValue != randlist[count - 1]);
         }
     }
 

@@ -49,8 +49,10 @@ public class Share : MonoBehaviour {
             nReadable.ReadPixels(new Rect(0, 0, img.width, img.height), 0, 0);
             nReadable.Apply();
             RenderTexture.active = null;
+            RenderTexture.ReleaseTemporary(rt);
             img = nReadable;
             colors = img.GetPixels();
+            Destroy(nReadable);
         }
         return colors;
     }
@@ -91,8 +93,8 @@ public class Share : MonoBehaviour {
 
     public void Screenshot()
     {
-        // This path is under Application.dataPath, not the documents folder that Save writes to.
-        string stage = Application.dataPath + "/Resources/" + ScreenshotName;
+        // Shares the copy that Save writes, as the build holds no file under Resources.
+        string stage = pathForDocumentsFile(ScreenshotName);
         NativeShare_Image(stage);
     }
 
@@ -102,6 +104,7 @@ public class Share : MonoBehaviour {
         yield return new WaitForEndOfFrame();
 
         Texture2D screenshot = new Texture2D((int)width, (int)height, TextureFormat.ARGB32, false);
+        screenshot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         screenshot.Apply();
         Save_Screenshot(screenshot);
     }

@@ -65,6 +65,7 @@ public class UICanvasAnimationControler : MonoBehaviour{
         {
             GameManager.startHeaper.Invoke();
             StopAllCoroutines();
+            yield break;
         }
         UICanvasAnim.SetInteger("State", state);
         GameManager.GetInstance().AnimStateToPanel();

@@ -26,7 +26,7 @@ public class WhaleMove : ObjectMove{
 
             // check is false while tilting away and true while tilting back. eulerAngles.z always
             // reads in 0..360, so a leftward tilt shows up just below 360. With mAngle 45, the
-            // tilt stops once z drops under 315.
+            // tilt stops once z drops under 315, and easing back stops once z wraps past 0.
             if (!check) {
                 if (animetion.initialFlipX) {
                     transform.Rotate(Vector3.forward * Time.deltaTime * mRotateSpeed);
@@ -40,13 +40,13 @@ public class WhaleMove : ObjectMove{
             else {
                 if (animetion.initialFlipX)
                 {
-                    if (transform.eulerAngles.z <= 0){
+                    if (transform.eulerAngles.z <= 0 || transform.eulerAngles.z > 180){
                         transform.eulerAngles = Vector3.zero; return;
                     }
                     else transform.Rotate(-Vector3.forward * Time.deltaTime * mRotateSpeed);
                 }
                 else {
-                    if (transform.eulerAngles.z > 360){
+                    if (transform.eulerAngles.z < 180){
                         transform.eulerAngles = Vector3.zero; return;
                     }
                     else transform.Rotate(Vector3.forward * Time.deltaTime * mRotateSpeed);

@@ -199,6 +199,10 @@ public class GameTests
         MissAndClose();
         Assert.Equal(GameManager.STATE.GAMEOVER, GameManager.m_state);
         Assert.Contains("new_best", console.ToString());
+        // The new-best label shrinks, then grows back.
+        Transform label = ScoreManager.GetInstance().bestscore.transform;
+        Func<Func<bool>, bool> within3s = reached => Enumerable.Range(0, 180).Any(i => { EngineLoop.Frame(); return reached(); });
+        Assert.True(within3s(() => label.localScale.x <= 0.6f) && within3s(() => label.localScale.x >= 0.9f));
     }
 
     [Fact]
@@ -272,11 +276,15 @@ public class GameTests
         ToGameOver();
         Step("share");
         Assert.Contains("[share] text \"I scored 0 in space! - http://link.example/game\" file " + saved + " (exists", console.ToString());
+        Step("screenshot");
+        Assert.Contains("[share] text \"Stunning Galaxy Game!\" file " + saved + " (exists", console.ToString());
         Step("capture");
         string captured = Path.Combine(data, "Screenshot.png");
         using (FileStream file = File.OpenRead(captured))
         {
-            Assert.Equal(Screen.height, Png.Open(file).Height);
+            Png png = Png.Open(file);
+            Assert.Equal(Screen.height, png.Height);
+            Assert.Equal(255, png.GetPixel(0, 0).A);
         }
         Assert.Contains("file " + captured + " (exists", console.ToString());
         Step("clear");
@@ -308,6 +316,65 @@ public class GameTests
             ScoreManager.scoreValue++;
             Step("wait 0");
         }
+    }
+
+    // Seeds Random so that the next draws of a spawn score from score give score itself.
+    void SpawnOnTriggerScore(int score, int draws)
+    {
+        int seed = 0;
+        do
+        {
+            UnityEngine.Random.InitState(++seed);
+        }
+        while (Enumerable.Range(0, draws).Any(i => UnityEngine.Random.Range(score, score + 10) != score));
+        UnityEngine.Random.InitState(seed);
+        ScoreManager.scoreValue = score;
+        Step("wait 0");
+    }
+
+    void RoundTo(int last)
+    {
+        while (ScoreManager.scoreValue < last)
+        {
+            ScoreManager.scoreValue++;
+            Step("wait 0");
+        }
+    }
+
+    [Fact]
+    public void ObjectsSpawnedOnTheTriggerScoreComeOnceARound()
+    {
+        Launch(introSeen: true);
+        Step("play");
+        var spawned = ScoreManager.GetInstance().objList;
+        GameObject hole = spawned.First(o => o.GetComponent<BlackHoleMove>() != null);
+        SpawnOnTriggerScore(1, 1);
+        Vector3 at = hole.transform.position;
+        RoundTo(10);
+        Assert.True(hole.activeSelf);
+        Assert.Equal(at, hole.transform.position);
+
+        // The astronaut draws first, then the aurora.
+        SpawnOnTriggerScore(11, 2);
+        GameObject aurora = spawned.First(o => o.name.StartsWith("Aurora"));
+        at = aurora.transform.position;
+        RoundTo(20);
+        Assert.Equal(at, aurora.transform.position);
+        Assert.Single(spawned, o => o.GetComponent<AstroMove>() != null && o.activeSelf);
+
+        // The astronaut draws first, then the whale, whose cue comes 23 s before it.
+        int cues = console.ToString().Split("whale_cue").Length;
+        SpawnOnTriggerScore(21, 2);
+        Step("wait 24");
+        RoundTo(30);
+        Assert.Equal(cues + 1, console.ToString().Split("whale_cue").Length);
+
+        // Each whale tilts, then comes back level.
+        GameObject[] whales = spawned.Where(o => o.GetComponent<WhaleMove>() != null).ToArray();
+        GameManager.isPlaying = true;
+        Array.ForEach(whales, w => w.SetActive(true));
+        Step("wait 3");
+        Assert.All(whales, w => Assert.Equal(0, w.transform.eulerAngles.z));
     }
 
     [Fact]

@@ -63,10 +63,10 @@ namespace UnityEngine
         {
         }
 
-        // Reads from RenderTexture.active into this texture at (x, y).
+        // Reads from RenderTexture.active, or the screen when none is active, into this texture at (x, y).
         public void ReadPixels(Rect source, int x, int y)
         {
-            RenderTexture rt = RenderTexture.active;
+            RenderTexture rt = RenderTexture.active ?? RenderTexture.Screen();
             for (int j = 0; j < (int)source.height; j++)
             {
                 for (int i = 0; i < (int)source.width; i++)
@@ -126,6 +126,19 @@ namespace UnityEngine
         public static RenderTexture GetTemporary(int width, int height)
         {
             return new RenderTexture { width = width, height = height, pixels = new Color[width * height] };
+        }
+
+        public static void ReleaseTemporary(RenderTexture temp)
+        {
+            temp.destroyed = true;
+        }
+
+        // Nothing is rendered here, so the screen reads as cleared to opaque black.
+        internal static RenderTexture Screen()
+        {
+            RenderTexture screen = GetTemporary(UnityEngine.Screen.width, UnityEngine.Screen.height);
+            for (int i = 0; i < screen.pixels.Length; i++) screen.pixels[i] = new Color(0, 0, 0);
+            return screen;
         }
     }
 
