@@ -4,7 +4,7 @@ using Random = UnityEngine.Random;
 public class AstroMove : ObjectMove
 {
     // Use this for initialization
-    private int check;
+    private int spinDirection;
     public float mSpeed = 50f;
     public float mRotateSpeed = 30f;
     void Start()
@@ -15,7 +15,7 @@ public class AstroMove : ObjectMove
     public override void Init()
     {
         // Picks the spin direction once: 0 spins one way, 1 the other.
-        check = Random.Range(0, 2);
+        spinDirection = Random.Range(0, 2);
         // A single push at start. Spin stops while not playing, but the drift does not.
         GetComponent<Rigidbody2D>().AddForce(Vector2.left * mSpeed);//행성 이동
 
@@ -25,7 +25,7 @@ public class AstroMove : ObjectMove
     {
         if (GameManager.isPlaying)
         {
-            if (check == 0)
+            if (spinDirection == 0)
             {
                 transform.Rotate(Vector3.forward * Time.deltaTime * mRotateSpeed);
             }

@@ -44,14 +44,14 @@ public class AudioController : MonoBehaviour
         // Missing keys mean on.
         soundaudioSource.enabled = Convert.ToBoolean(PlayerPrefs.GetInt("efxSound", 1));
         audioSource.enabled = Convert.ToBoolean(PlayerPrefs.GetInt("BGMSound", 1));
-        BackGorundSoundCoroutine(audioSource, 1, 1f);
+        BackgroundSoundCoroutine(audioSource, 1, 1f);
     }
 
     /// <summary>
     /// Fades source out, switches it to backgroundSound[index] and fades it in, over time seconds.
     /// Nothing changes when that clip already plays, or is already being faded in.
     /// </summary>
-    public void BackGorundSoundCoroutine(AudioSource source, int index, float time)
+    public void BackgroundSoundCoroutine(AudioSource source, int index, float time)
     {
         AudioClip current = fade != null ? fadeClip : source.isPlaying ? source.clip : null;
         if (current == backgroundSound[index])

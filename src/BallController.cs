@@ -83,7 +83,7 @@ public class BallController : MonoBehaviour
     // The other active hoop is the one to reach.
     public GameObject Target()
     {
-        foreach (GameObject ring in BasketPoolManager.Instace.pooledObjects)
+        foreach (GameObject ring in BasketPoolManager.Instance.pooledObjects)
         {
             if (ring.activeInHierarchy && ring != destroyColl)
             {
@@ -100,11 +100,11 @@ public class BallController : MonoBehaviour
         destroyColl.SetActive(false);
         destroyColl = target;
         // The next hoop goes on the other side, 4 to 6 higher.
-        GameObject next = BasketPoolManager.Instace.GetPooledObject();
+        GameObject next = BasketPoolManager.Instance.GetPooledObject();
         next.transform.position = new Vector2(-target.transform.position.x, target.transform.position.y + Random.Range(4f, 6f));
         next.SetActive(true);
-        BasketPoolManager.Instace.ObstaclePlay(basketCounter);
-        BasketPoolManager.Instace.CoroutineObstacleStart(next);
+        BasketPoolManager.Instance.ObstaclePlay(basketCounter);
+        BasketPoolManager.Instance.CoroutineObstacleStart(next);
         isFly = false;
         isRest = true;
         Rest();
@@ -137,7 +137,7 @@ public class BallController : MonoBehaviour
 
     public void SetContinue()
     {
-        GameManager.startHeaper -= SetContinue;
+        GameManager.startHandler -= SetContinue;
         isRest = true;
         Rest();
     }

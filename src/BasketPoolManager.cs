@@ -9,7 +9,7 @@ public delegate IEnumerator Obstacle(GameObject obj);
 
 /// <summary>
 /// Builds the pool of hoops and decides which hoop behaviour each new level adds. It is reached
-/// through the static Instace set in Awake.
+/// through the static Instance set in Awake.
 /// </summary>
 public class BasketPoolManager : MonoBehaviour
 {
@@ -18,7 +18,7 @@ public class BasketPoolManager : MonoBehaviour
     /// CoroutineObstacleStart stops at.
     /// </summary>
     public static Obstacle ObstacleStart;
-    public static BasketPoolManager Instace { get; private set; }//싱글톤
+    public static BasketPoolManager Instance { get; private set; }//싱글톤
 
     [SerializeField] private int StageLevel;
 
@@ -74,7 +74,7 @@ public class BasketPoolManager : MonoBehaviour
     #endregion
     void Awake()
     {
-        Instace = this; //싱글톤 인스턴스에 자기자신을 넣는다
+        Instance = this; //싱글톤 인스턴스에 자기자신을 넣는다
     }
 
     void Start()
@@ -141,7 +141,7 @@ public class BasketPoolManager : MonoBehaviour
         if (GameManager.GameIntroCheck == true)
         {
             // Get a pooled object             
-            GameObject pooledObject = BasketPoolManager.Instace.GetPooledObject();
+            GameObject pooledObject = BasketPoolManager.Instance.GetPooledObject();
             Transform obj = pooledObject.transform.GetChild(0);
             pooledObject.transform.position = new Vector2(2.5f, pooledObjects[0].transform.position.y + 4);
 
@@ -152,7 +152,7 @@ public class BasketPoolManager : MonoBehaviour
         else
         {
             // Get a pooled object             
-            GameObject pooledObject = BasketPoolManager.Instace.GetPooledObject();
+            GameObject pooledObject = BasketPoolManager.Instance.GetPooledObject();
             Transform obj = pooledObject.transform.GetChild(0);
             // Outside the intro the second hoop starts fully transparent, at x -2.5 and 6 above
             // the first. In the intro it goes to x 2.5, 4 above.
@@ -281,7 +281,7 @@ public class BasketPoolManager : MonoBehaviour
         ObstacleStart -= StopMeteor;
         yield return null;
     }
-    SKILLTYPE RandKillType(int value) // 계산된 레벨과 운을 계산해서 타입을 반환
+    SKILLTYPE RandSkillType(int value) // 계산된 레벨과 운을 계산해서 타입을 반환
     {
         // Value 1 or less rolls only EMPTY, or nothing at all, and gives EMPTY. Value 4 and above
         // opens all four slots. For example, value 2 lets EMPTY and BLINK compete.
@@ -307,7 +307,7 @@ public class BasketPoolManager : MonoBehaviour
     {
         // Integer division: StageLevel must not be zero. For example, StageLevel 5 and level 9
         // give 10 / 5 = 2.
-        m_skilltype = RandKillType((level + 1) / StageLevel);
+        m_skilltype = RandSkillType((level + 1) / StageLevel);
         ObstacleSkillSet();
         // Independently of the roll, STOPMETEOR is always added on its scheduled level. The
         // schedule then advances.

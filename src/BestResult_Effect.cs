@@ -24,16 +24,16 @@ public class BestResult_Effect : MonoBehaviour
     IEnumerator EffectScale()
     {
         yield return new WaitForSeconds(starttime);
-        bool check = true;
+        bool shrinking = true;
         while (true)
         {
             yield return new WaitForEndOfFrame();
-            if (check)
+            if (shrinking)
             {
                 transform.localScale = Vector3.Slerp(transform.localScale, Vector3.one * 0.5f, Time.deltaTime * scaletime);
                 if (transform.localScale.x <= 0.6f)
                 {
-                    check = false;
+                    shrinking = false;
                 }
             }
             else
@@ -41,7 +41,7 @@ public class BestResult_Effect : MonoBehaviour
                 transform.localScale = Vector3.Slerp(transform.localScale, Vector3.one, Time.deltaTime * scaletime);
                 if (transform.localScale.x >= 0.9f)
                 {
-                    check = true;
+                    shrinking = true;
                 }
             }
         }

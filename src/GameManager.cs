@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
-public delegate void StateHeaper();
+public delegate void StateHandler();
 
 public class GameManager : MonoBehaviour
 {
@@ -25,7 +25,7 @@ public class GameManager : MonoBehaviour
     /// Starts with an empty method so it is never null when invoked. Each handler added below
     /// removes itself, so it runs once per state change.
     /// </summary>
-    public static StateHeaper startHeaper = delegate ()
+    public static StateHandler startHandler = delegate ()
     {
         return;
     };
@@ -182,7 +182,7 @@ public class GameManager : MonoBehaviour
     {
         gameWallActive(true);
 
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         Time.timeScale = 1;
         // Physics step is tied to timeScale at 0.02 × timeScale, for example 0.02 at normal speed.
         Time.fixedDeltaTime = 0.02f * Time.timeScale;
@@ -192,7 +192,7 @@ public class GameManager : MonoBehaviour
         {
             UIManager.GetInstance().GetTitleAnim().SetBool("GameStart", true);//타이틀 애니매이션
         }
-        startHeaper += AnimState;
+        startHandler += AnimState;
     }
 
     public void IntroPlay() //인트로 게임 시작
@@ -240,7 +240,7 @@ public class GameManager : MonoBehaviour
     {
         gameWallActive(true);
 
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
 
         gameWallActive(true);
         foreach (GameObject item in gameItems)
@@ -253,22 +253,22 @@ public class GameManager : MonoBehaviour
     {
         gameWallActive(false);
 
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
         Time.timeScale = 1;
         Time.fixedDeltaTime = 0.02f * Time.timeScale;
         isStart = false;
         StatePush(STATE.HOME);
-        startHeaper += AnimSceneState;
+        startHandler += AnimSceneState;
     }
 
     public void GameOver()
     {
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
         AudioController.Instance.StopAudio(); //사운드 멈춤
         MoPub_AD.ShowInterstitials();
         GooglePlayLogin.GetInstance().ReportScore(ScoreManager.bestscoreValue);
         StatePush(STATE.GAMEOVER);
-        startHeaper += AnimState;
+        startHandler += AnimState;
     }
 
     public void Restart() //잠시메인화면으로 (OnEnable실행은 안됨)
@@ -276,33 +276,33 @@ public class GameManager : MonoBehaviour
         gameWallActive(true);
         MoPub_AD.CreateInterstitials();
         MoPub_AD.CreateRewardedVideos();
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         isStart = true;
         StatePush(STATE.INGAME);
-        startHeaper += AnimSceneState;
+        startHandler += AnimSceneState;
     }
 
     public void Setting()
     {
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         StatePush(GameManager.STATE.SETTING);
-        startHeaper += AnimState;
+        startHandler += AnimState;
     }
 
     public void Pause() //일시정지
     {
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         Time.timeScale = 0;
         Time.fixedDeltaTime = 0.02f * Time.timeScale;
         StatePush(GameManager.STATE.PAUSE);
-        startHeaper += AnimState;
+        startHandler += AnimState;
     }
 
     public void Continue()
     {
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
         StatePush(STATE.COUTINUE);
-        startHeaper += AnimState;
+        startHandler += AnimState;
     }
     public void ContinueReStart()
     {
@@ -311,24 +311,24 @@ public class GameManager : MonoBehaviour
         StopAllCoroutines();
         ContinueClose.SetActive(false);
         MoPub_AD.ContinueShowRewardedVideo();
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
-        startHeaper += m_player.SetContinue;
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        startHandler += m_player.SetContinue;
         isStart = true;
         StatePush(STATE.INGAME);
-        startHeaper += AnimContinueState;
+        startHandler += AnimContinueState;
     }
 
     public void Shop()
     {
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         MoPub_AD.CreateInterstitials();
         MoPub_AD.CreateRewardedVideos();
         StatePush(STATE.SHOP);
-        startHeaper += AnimState;
+        startHandler += AnimState;
     }
     public void ShopGamePlay()
     {
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         // Drops SHOP and returns the state beneath it. Only HOME and GAMEOVER restart play; any
         // other earlier state just shows again.
         STATE before = StatePop();
@@ -367,7 +367,7 @@ public class GameManager : MonoBehaviour
     void AnimState() //스테이트를 인식하고 스테이트 패널로 전환
     {
         //delegate 이벤트 제거
-        startHeaper -= AnimState;
+        startHandler -= AnimState;
         //상태 변환시 스크립트 실행
         switch (m_state)
         {
@@ -414,14 +414,14 @@ public class GameManager : MonoBehaviour
     void AnimContinueState()
     {
         //delegate 이벤트 제거
-        startHeaper -= AnimContinueState;
+        startHandler -= AnimContinueState;
         isPlaying = true;
         StopAllCoroutines();
     }
     void AnimSceneState() //스테이트를 인식하고 스테이트 패널로 전환
     {
         //delegate 이벤트 제거
-        startHeaper -= AnimSceneState;
+        startHandler -= AnimSceneState;
         panel.SetActive(true);
         SceneManager.LoadSceneAsync("Demo"); // 씬 이름 로드하기
     }
@@ -452,7 +452,7 @@ public class GameManager : MonoBehaviour
                 item.SetActive(true);
             }
         }
-        AudioController.Instance.BackGorundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
+        AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 1, 1f);
 
         return m_state;
     }

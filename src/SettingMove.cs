@@ -20,8 +20,8 @@ public class SettingMove : MonoBehaviour
         // together; only which one is visible differs.
         posX1 = SoundOn.anchoredPosition.x;
         posX2 = SoundOff.anchoredPosition.x;
-        bool check = System.Convert.ToBoolean(PlayerPrefs.GetInt(PlayerPrefsName, 1));
-        if (check) {
+        bool isOn = System.Convert.ToBoolean(PlayerPrefs.GetInt(PlayerPrefsName, 1));
+        if (isOn) {
             SoundOn.anchoredPosition = new Vector2(posX1, 0);
             SoundOff.anchoredPosition = new Vector2(posX1, 0);
             SoundOn.gameObject.SetActive(true);

@@ -61,9 +61,9 @@ public class UICanvasAnimationControler : MonoBehaviour{
 
         // For AnimSceneState the sequence ends here, and the remaining steps, including
         // re-enabling buttons, are not run.
-        if (GameManager.startHeaper.Method.Name == "AnimSceneState")
+        if (GameManager.startHandler.Method.Name == "AnimSceneState")
         {
-            GameManager.startHeaper.Invoke();
+            GameManager.startHandler.Invoke();
             StopAllCoroutines();
             yield break;
         }
@@ -72,9 +72,9 @@ public class UICanvasAnimationControler : MonoBehaviour{
         yield return new WaitUntil(() => UIManager.AnimEventCheck == check);
         UIManager.AnimEventCheck = false;
 
-        if (GameManager.startHeaper != null)
+        if (GameManager.startHandler != null)
         {
-            GameManager.startHeaper.Invoke();
+            GameManager.startHandler.Invoke();
         }
         UIManager.GetInstance().AllButtonActive();
 

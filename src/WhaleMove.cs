@@ -5,11 +5,11 @@ using UnityEngine;
 /// degrees and then easing back toward level. It only moves while GameManager.isPlaying.
 /// </summary>
 public class WhaleMove : ObjectMove{
-    bool check = false;
-    private Spine.Unity.SkeletonAnimation animetion;
+    bool easingBack = false;
+    private Spine.Unity.SkeletonAnimation skeletonAnimation;
 
     private void Start(){
-        animetion = GetComponent<Spine.Unity.SkeletonAnimation>();
+        skeletonAnimation = GetComponent<Spine.Unity.SkeletonAnimation>();
         Init();
     }
     public override void Init() {
@@ -19,26 +19,26 @@ public class WhaleMove : ObjectMove{
     private void Update()
     {
         if(GameManager.isPlaying){
-            if (animetion.initialFlipX)
+            if (skeletonAnimation.initialFlipX)
                 transform.Translate(Vector3.right * Time.deltaTime * mSpeed);
             else
                 transform.Translate(Vector3.left * Time.deltaTime * mSpeed);
 
-            // check is false while tilting away and true while tilting back. eulerAngles.z always
-            // reads in 0..360, so a leftward tilt shows up just below 360. With mAngle 45, the
-            // tilt stops once z drops under 315, and easing back stops once z wraps past 0.
-            if (!check) {
-                if (animetion.initialFlipX) {
+            // easingBack is false while tilting away and true while tilting back. eulerAngles.z
+            // always reads in 0..360, so a leftward tilt shows up just below 360. With mAngle 45,
+            // the tilt stops once z drops under 315, and easing back stops once z wraps past 0.
+            if (!easingBack) {
+                if (skeletonAnimation.initialFlipX) {
                     transform.Rotate(Vector3.forward * Time.deltaTime * mRotateSpeed);
-                    if(transform.eulerAngles.z > mAngle) check = true;
+                    if(transform.eulerAngles.z > mAngle) easingBack = true;
                 }
                 else {
                     transform.Rotate(-Vector3.forward * Time.deltaTime * mRotateSpeed);
-                    if (transform.eulerAngles.z < 360 - mAngle) check = true;
+                    if (transform.eulerAngles.z < 360 - mAngle) easingBack = true;
                 }
             }
             else {
-                if (animetion.initialFlipX)
+                if (skeletonAnimation.initialFlipX)
                 {
                     if (transform.eulerAngles.z <= 0 || transform.eulerAngles.z > 180){
                         transform.eulerAngles = Vector3.zero; return;

@@ -29,7 +29,7 @@ public class GameTests
         UnityEngine.Random.InitState(7);
         GameManager.m_state = GameManager.STATE.HOME;
         GameManager.isStart = GameManager.isPlaying = GameManager.GameIntroCheck = GameManager.LogoCheck = false;
-        GameManager.startHeaper = delegate { };
+        GameManager.startHandler = delegate { };
         if (introSeen) PlayerPrefs.SetInt("GameIntroCheck", 1);
         console = new StringWriter();
         Console.SetOut(console);
@@ -143,7 +143,7 @@ public class GameTests
         Step("wait 2");
         Assert.Equal(1, ScoreManager.scoreValue);
         Assert.Same(target, BallController.destroyColl);
-        Assert.Equal(2, BasketPoolManager.Instace.pooledObjects.Count(r => r.activeSelf));
+        Assert.Equal(2, BasketPoolManager.Instance.pooledObjects.Count(r => r.activeSelf));
         Assert.NotEqual(old.transform.position.y, 0);
         Assert.Equal(target.transform.position.x, Game.m_player.transform.position.x);
         Vector3 next = Target.transform.position;
@@ -158,7 +158,7 @@ public class GameTests
     {
         Launch(introSeen: true);
         Step("play");
-        var pool = BasketPoolManager.Instace;
+        var pool = BasketPoolManager.Instance;
         int start = pool.m_skillpassive.StopMeteorStartLevel;
         while (Game.m_player.basketCounter < start)
         {
@@ -418,11 +418,11 @@ public class GameTests
     }
 
     [Fact]
-    public void RandKillTypeReachGrowsWithTheLevel()
+    public void RandSkillTypeReachGrowsWithTheLevel()
     {
         Launch(introSeen: true);
-        MethodInfo roll = typeof(BasketPoolManager).GetMethod("RandKillType", BindingFlags.Instance | BindingFlags.NonPublic);
-        Func<int, BasketPoolManager.SKILLTYPE[]> rolls = value => Enumerable.Range(0, 200).Select(i => (BasketPoolManager.SKILLTYPE)roll.Invoke(BasketPoolManager.Instace, new object[] { value })).Distinct().ToArray();
+        MethodInfo roll = typeof(BasketPoolManager).GetMethod("RandSkillType", BindingFlags.Instance | BindingFlags.NonPublic);
+        Func<int, BasketPoolManager.SKILLTYPE[]> rolls = value => Enumerable.Range(0, 200).Select(i => (BasketPoolManager.SKILLTYPE)roll.Invoke(BasketPoolManager.Instance, new object[] { value })).Distinct().ToArray();
         Assert.Equal(new[] { BasketPoolManager.SKILLTYPE.EMPTY }, rolls(1));
         Assert.Equal(new[] { BasketPoolManager.SKILLTYPE.EMPTY }, rolls(0));
         Assert.Contains(BasketPoolManager.SKILLTYPE.BLINK, rolls(2));
