@@ -96,7 +96,7 @@ public class BasketPoolManager : MonoBehaviour
         for (int i = 0; i < amountToPool; i++)
         {
             // Setup the objects                   
-            var obj = (GameObject)Instantiate(objectToPool);
+            var obj = Instantiate(objectToPool);
             obj.name = "Ring" + i;
             // The first hoop is the one the ball starts in. Every other hoop is parked inactive
             // until GetPooledObject hands it out.
@@ -105,8 +105,8 @@ public class BasketPoolManager : MonoBehaviour
                 if(GameManager.GameIntroCheck == true)
                 {
                     obj.SetActive(true);
-                    obj.transform.GetChild(0).transform.GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 255);
-                    obj.transform.GetChild(0).transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 255);
+                    obj.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 255);
+                    obj.transform.GetChild(0).GetChild(1).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 255);
                 }
                 else
                 {
@@ -115,11 +115,11 @@ public class BasketPoolManager : MonoBehaviour
                     // is also hidden, and the ball is mirrored to sit with it.
                     obj.transform.position = new Vector2(-obj.transform.position.x, obj.transform.position.y + 1);
                     //링 안보임
-                    obj.transform.GetChild(0).transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = false;
-                    obj.transform.GetChild(0).transform.GetChild(1).GetComponent<SpriteRenderer>().enabled = false;
+                    obj.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().enabled = false;
+                    obj.transform.GetChild(0).GetChild(1).GetComponent<SpriteRenderer>().enabled = false;
                     //색상 투명화 셋팅
-                    obj.transform.GetChild(0).transform.GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 0);
-                    obj.transform.GetChild(0).transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 0);
+                    obj.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 0);
+                    obj.transform.GetChild(0).GetChild(1).GetComponent<SpriteRenderer>().color = new Color32(255, 237, 161, 0);
                     //1번링 생성후 볼워치
                     Transform ball = GameObject.FindWithTag("Ball").transform;
                     BallController _ball = ball.GetComponent<BallController>();
@@ -141,8 +141,7 @@ public class BasketPoolManager : MonoBehaviour
         if (GameManager.GameIntroCheck == true)
         {
             // Get a pooled object             
-            GameObject pooledObject = BasketPoolManager.Instance.GetPooledObject();
-            Transform obj = pooledObject.transform.GetChild(0);
+            GameObject pooledObject = GetPooledObject();
             pooledObject.transform.position = new Vector2(2.5f, pooledObjects[0].transform.position.y + 4);
 
             pooledObject.SetActive(true);
@@ -152,12 +151,12 @@ public class BasketPoolManager : MonoBehaviour
         else
         {
             // Get a pooled object             
-            GameObject pooledObject = BasketPoolManager.Instance.GetPooledObject();
+            GameObject pooledObject = GetPooledObject();
             Transform obj = pooledObject.transform.GetChild(0);
             // Outside the intro the second hoop starts fully transparent, at x -2.5 and 6 above
             // the first. In the intro it goes to x 2.5, 4 above.
-            obj.transform.GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(255, 26, 130, 0);
-            obj.transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color32(255, 26, 130, 0);
+            obj.GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(255, 26, 130, 0);
+            obj.GetChild(1).GetComponent<SpriteRenderer>().color = new Color32(255, 26, 130, 0);
             pooledObject.transform.position = new Vector2(-2.5f, pooledObjects[0].transform.position.y + 6f);
 
             pooledObject.SetActive(true);
@@ -220,25 +219,25 @@ public class BasketPoolManager : MonoBehaviour
     }
     IEnumerator Blink(GameObject obj)
     {
-        obj.transform.GetChild(0).gameObject.GetComponent<Animator>().SetInteger("BasketSkill", 1);
+        obj.transform.GetChild(0).GetComponent<Animator>().SetInteger("BasketSkill", 1);
         ObstacleStart -= Blink;
         yield return null;
     }
     IEnumerator Scaling(GameObject obj)
     {
-        obj.transform.GetChild(0).gameObject.GetComponent<Animator>().SetInteger("BasketSkill", 2);
+        obj.transform.GetChild(0).GetComponent<Animator>().SetInteger("BasketSkill", 2);
         ObstacleStart -= Scaling;
         yield return null;
     }
     IEnumerator UpDownMove(GameObject obj)
     {
         ObstacleStart -= UpDownMove;
-        Animator RingBody = obj.transform.GetChild(0).gameObject.GetComponent<Animator>();
+        Animator RingBody = obj.transform.GetChild(0).GetComponent<Animator>();
         RingBody.SetBool("UpDownMoveRing", true);
 
         // The player position is read once, so the ring swings between 4 and 8 above where the
         // ball was when this started.
-        Vector2 PlayerPos = GameObject.Find("Basketball").GetComponent<Transform>().position;
+        Vector2 PlayerPos = GameObject.Find("Basketball").transform.position;
         //전환시키는 bool값
         bool UpDownCheck = Convert.ToBoolean(UnityEngine.Random.Range(0, 2));
         //0이면 상찍 1이면 하
@@ -272,7 +271,7 @@ public class BasketPoolManager : MonoBehaviour
         // one hoop only.
         ObstacleStart -= MoveMeteor;
         GameObject Meteor = Instantiate(gameObject);
-        Vector2 PlayerPos = GameObject.Find("Basketball").GetComponent<Transform>().position;
+        Vector2 PlayerPos = GameObject.Find("Basketball").transform.position;
         yield return null;
     }
     IEnumerator StopMeteor(GameObject obj)

@@ -242,7 +242,6 @@ public class GameManager : MonoBehaviour
 
         AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
 
-        gameWallActive(true);
         foreach (GameObject item in gameItems)
         {
             item.SetActive(true);
@@ -285,7 +284,7 @@ public class GameManager : MonoBehaviour
     public void Setting()
     {
         AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
-        StatePush(GameManager.STATE.SETTING);
+        StatePush(STATE.SETTING);
         startHandler += AnimState;
     }
 
@@ -294,7 +293,7 @@ public class GameManager : MonoBehaviour
         AudioController.Instance.BackgroundSoundCoroutine(AudioController.Instance.audioSource, 2, 1f);
         Time.timeScale = 0;
         Time.fixedDeltaTime = 0.02f * Time.timeScale;
-        StatePush(GameManager.STATE.PAUSE);
+        StatePush(STATE.PAUSE);
         startHandler += AnimState;
     }
 

@@ -44,7 +44,7 @@ public class IntroAnimControl : MonoBehaviour
 
     public void EventAnimIntroEnd()
     {
-        UIManager.GetInstance().GetUICanvas().GetUICanvasAnim().SetInteger("State", 2);
+        UIManager.GetInstance().GetUICanvas().GetUICanvasAnim().SetInteger("State", (int)GameManager.STATE.INGAME);
         UIManager.GetInstance().GetUICanvas().GetUICanvasAnim().SetBool("ReStart", true);
         GameManager.GameIntroCheck = true;
         // Marks the intro as seen in PlayerPrefs, so later launches skip it.

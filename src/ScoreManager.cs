@@ -52,7 +52,7 @@ public class ScoreManager : MonoBehaviour{
     public static ScoreManager GetInstance(){
         if (!instance)
         {
-            instance = FindObjectOfType(typeof(ScoreManager)) as ScoreManager;
+            instance = FindObjectOfType<ScoreManager>();
 
             if (instance == null)
                 Debug.LogError("현재 씬에 싱글톤 매니저가 없습니다.");
@@ -290,7 +290,6 @@ public class ScoreManager : MonoBehaviour{
         StartCoroutine(ObjectAuroraPool());
         StartCoroutine(ObjectBlackHolePool());
 
-        int _score = scoreValue;
-        scoreValue = Mathf.CeilToInt(_score * 0.1f) * 10 + 1;
+        scoreValue = Mathf.CeilToInt(scoreValue * 0.1f) * 10 + 1;
     }
 }

@@ -21,8 +21,7 @@ public class Share : MonoBehaviour {
             return;
         }
         Texture2D SavedTexture = Resources.Load("screenshot") as Texture2D;
-        Texture2D tmpTexture;
-        tmpTexture = new Texture2D(SavedTexture.width, SavedTexture.height, TextureFormat.RGBA32, false);
+        Texture2D tmpTexture = new Texture2D(SavedTexture.width, SavedTexture.height, TextureFormat.RGBA32, false);
         tmpTexture.SetPixels(SaveTextureAsPNG(SavedTexture));
         tmpTexture.Apply();
         var bytes = tmpTexture.EncodeToPNG();
@@ -50,8 +49,7 @@ public class Share : MonoBehaviour {
             nReadable.Apply();
             RenderTexture.active = null;
             RenderTexture.ReleaseTemporary(rt);
-            img = nReadable;
-            colors = img.GetPixels();
+            colors = nReadable.GetPixels();
             Destroy(nReadable);
         }
         return colors;
@@ -80,8 +78,7 @@ public class Share : MonoBehaviour {
             yield return new WaitForSeconds(0.05f);
         }
 
-        string url = string.Empty;
-        url = " - http://link.example/game";
+        string url = " - http://link.example/game";
 
         text += url;
 
@@ -154,8 +151,6 @@ public class Share : MonoBehaviour {
         string url = "http://link.example/game";
 
         string subject = "Pluto's Journey";
-        text = string.Empty;
-        title = "Stunning Galaxy Game!";
         NativeShare.Share(title, screenShotPath, url, text, "image/png", true, subject);
     }
 }

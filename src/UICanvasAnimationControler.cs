@@ -53,10 +53,9 @@ public class UICanvasAnimationControler : MonoBehaviour{
     /// </summary>
     public IEnumerator UICanvasAnimationCoroutine(int state) {
         UIManager.GetInstance().AllButtonNotActive();
-        bool check = true;
         UIManager.AnimEventCheck = false;
         UICanvasAnim.SetTrigger("Back");
-        yield return new WaitUntil(() => UIManager.AnimEventCheck == check);
+        yield return new WaitUntil(() => UIManager.AnimEventCheck);
         UIManager.AnimEventCheck = false;
 
         // For AnimSceneState the sequence ends here, and the remaining steps, including
@@ -69,7 +68,7 @@ public class UICanvasAnimationControler : MonoBehaviour{
         }
         UICanvasAnim.SetInteger("State", state);
         GameManager.GetInstance().AnimStateToPanel();
-        yield return new WaitUntil(() => UIManager.AnimEventCheck == check);
+        yield return new WaitUntil(() => UIManager.AnimEventCheck);
         UIManager.AnimEventCheck = false;
 
         if (GameManager.startHandler != null)

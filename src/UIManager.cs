@@ -49,7 +49,7 @@ public class UIManager : MonoBehaviour{
     public static UIManager GetInstance(){
         if (!instance)
         {
-            instance = FindObjectOfType(typeof(UIManager)) as UIManager;
+            instance = FindObjectOfType<UIManager>();
 
             if (instance == null)
                 Debug.LogError("현재 씬에 싱글톤 매니저가 없습니다.");

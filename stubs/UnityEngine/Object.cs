@@ -91,11 +91,6 @@ namespace UnityEngine
             return FindObjectsOfType<T>().FirstOrDefault();
         }
 
-        public static Object FindObjectOfType(Type type)
-        {
-            return EngineLoop.ActiveComponents().FirstOrDefault(c => type.IsInstanceOfType(c));
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return EngineLoop.ActiveComponents().OfType<T>().ToArray();
